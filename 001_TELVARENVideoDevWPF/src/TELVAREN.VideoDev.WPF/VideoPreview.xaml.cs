@@ -1,6 +1,5 @@
 using TELVAREN.VideoDev;
 using TELVAREN.VideoDev.Enums;
-using TELVAREN.VideoDev.InteropStructLib;
 using TELVAREN.VideoDev.WPF;
 using System;
 using System.Runtime.InteropServices;
