@@ -1,0 +1,17 @@
+namespace TELVAREN.Utils.IO
+{
+    public enum FileTypes
+    {
+        PDF,
+        KWB,
+        ENB
+    }
+
+    public enum KBackgroundTypes
+    {
+        Plain,
+        Lines,
+        Grid,
+        Image
+    }
+}
