@@ -2,6 +2,7 @@ using TELVAREN.Utils.Helpers;
 using TELVAREN.Utils.IO;
 using TELVAREN.Web.Flow.ApiModels;
 using TELVAREN.Web.Flow.ViewModels;
+using TELVAREN.NUI.ScratchPad.Language;
 using log4net;
 using System;
 using System.IO;

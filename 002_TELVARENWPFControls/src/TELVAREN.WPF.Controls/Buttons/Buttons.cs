@@ -1,0 +1,64 @@
+using System;
+using System.Windows.Controls;
+using System.Windows.Controls.Primitives;
+using System.Windows.Input;
+
+namespace TELVAREN.WPF.Controls.Buttons
+{
+    public class NButton : Button
+    {
+        public void Press()
+        {
+            Opacity = 0.6;
+        }
+
+        public void UnPress()
+        {
+            Opacity = 1;
+        }
+    }
+
+    public class NToggleButton : ToggleButton
+    {
+        public event EventHandler Hovered;
+
+        public void Press()
+        {
+            IsChecked = true;
+        }
+
+        protected override void OnPreviewMouseDown(MouseButtonEventArgs e)
+        {
+            base.OnPreviewMouseDown(e);
+            Hovered?.Invoke(this, e);
+        }
+    }
+
+    public class NRadioButton : RadioButton
+    {
+    }
+
+    public class NormalButton : Button
+    {
+    }
+
+    public enum ThumbIcon
+    {
+        ScaleDiagonal
+    }
+
+    public class NThumb : Thumb
+    {
+        public ThumbIcon Icon
+        {
+            get { return _icon; }
+            set
+            {
+                _icon = value;
+                Cursor = Cursors.SizeNWSE;
+            }
+        }
+
+        private ThumbIcon _icon;
+    }
+}

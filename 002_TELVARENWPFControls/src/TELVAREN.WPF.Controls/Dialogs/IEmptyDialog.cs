@@ -1,0 +1,6 @@
+namespace TELVAREN.WPF.Controls.Dialogs
+{
+    public interface IEmptyDialog
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace TELVAREN.WPF.Controls.Interfaces
+{
+    public interface IHasInternalControls
+    {
+    }
+}
