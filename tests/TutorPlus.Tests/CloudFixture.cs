@@ -1,0 +1,33 @@
+using System;
+using System.Configuration;
+using System.IO;
+using WelvitorCloud;
+using Xunit;
+
+namespace TutorPlus.Tests
+{
+    public class CloudFixture : IDisposable
+    {
+        public const string Email = "teacher@example.com";
+        public const string Password = "tutorplus";
+
+        public CloudFixture()
+        {
+            var address = new Uri(ConfigurationManager.AppSettings["WelvitorApiUrl"]);
+            Server = new CloudServer(address.Port, Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "accounts.json"));
+            Server.Start();
+        }
+
+        public CloudServer Server { get; }
+
+        public void Dispose()
+        {
+            Server.Dispose();
+        }
+    }
+
+    [CollectionDefinition("Cloud")]
+    public class CloudCollection : ICollectionFixture<CloudFixture>
+    {
+    }
+}
