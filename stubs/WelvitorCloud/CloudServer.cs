@@ -140,6 +140,17 @@ namespace WelvitorCloud
                         }
                         Reply(context, 404, Message("Unknown session"));
                         return;
+                    case "GET board":
+                        lock (this)
+                        {
+                            if (path.Length == 2 && _boards.TryGetValue(path[1], out var board))
+                            {
+                                Reply(context, 200, "<html><body><h1>" + WebUtility.HtmlEncode(board) + "</h1></body></html>", "text/html");
+                                return;
+                            }
+                        }
+                        Reply(context, 404, Message("Unknown whiteboard"));
+                        return;
                     case "POST flow":
                         PostToFlow(context, path.Length > 1 ? path[1] : "", json);
                         return;

@@ -24,7 +24,7 @@ namespace TELVAREN.WPF.Controls.Helpers
             }
             Matrix m = element.RenderTransform.Value;
             m.ScalePrepend(scaleX, scaleY);
-            m.RotateAtPrepend(angle, size.Width / 2 / scaleX, size.Height / 2 / scaleY);
+            m.RotateAtPrepend(angle, size.Width / 2, size.Height / 2);
             m.Translate(x, y);
             element.RenderTransform = new MatrixTransform(m);
         }

@@ -38,6 +38,31 @@ namespace TELVAREN.Web.Flow.ViewModels
             return Send<WelvitorDeleteWhiteBoardResponse>(HttpMethod.Delete, "whiteboard?classId=" + Uri.EscapeDataString(classId ?? "") + "&flowId=" + Uri.EscapeDataString(flowId ?? "") + "&instituteId=" + Uri.EscapeDataString(instituteId ?? ""), null, token);
         }
 
+        public static Task<ExtendedAPIResponse> generateQrCode()
+        {
+            return Send<QrCodeResponse>(HttpMethod.Post, "auth/qr", new { }, null);
+        }
+
+        public static Task<ExtendedAPIResponse> getQrCodeStatus(string code)
+        {
+            return Send<WelvitorLoginResponse>(HttpMethod.Get, "auth/qr/" + Uri.EscapeDataString(code), null, null);
+        }
+
+        public static Task<ExtendedAPIResponse> startLiveSession(string token, string flowId, string liveType)
+        {
+            return Send<LiveSessionResponse>(HttpMethod.Post, "live/start", new { flow_id = flowId, type = liveType }, token);
+        }
+
+        public static Task<ExtendedAPIResponse> postFlowEvent(string flowId, FlowEvent flowEvent)
+        {
+            return Send<FlowEventsResponse>(HttpMethod.Post, "flow/" + Uri.EscapeDataString(flowId), flowEvent, null);
+        }
+
+        public static Task<ExtendedAPIResponse> getFlowEvents(string flowId, string userId, int since)
+        {
+            return Send<FlowEventsResponse>(HttpMethod.Get, "flow/" + Uri.EscapeDataString(flowId) + "?userId=" + Uri.EscapeDataString(userId ?? "") + "&since=" + since, null, null);
+        }
+
         internal static async Task<ExtendedAPIResponse> Send<T>(HttpMethod method, string path, object body, string token)
         {
             if (client == null)

@@ -4,8 +4,6 @@ using TELVAREN.Utils.IO;
 using TELVAREN.Web.Flow.ApiModels;
 using TELVAREN.Web.Flow.ViewModels;
 using TELVAREN.WPF.Controls.Composition;
-using TELVAREN.WPF.Controls.Messages;
-using Flow360.WPF.Helpers;
 using System;
 using System.Windows;
 

@@ -8,7 +8,6 @@ using TELVAREN.WPF.Controls.Composition;
 using System;
 using System.Diagnostics;
 using System.Windows.Input;
-using TELVAREN.WPF.Controls.Messages;
 using TELVAREN.NUI.ScratchPad.UI;
 
 namespace TELVAREN.NUI.ScratchPad.LicenseControlLogic.ViewModel

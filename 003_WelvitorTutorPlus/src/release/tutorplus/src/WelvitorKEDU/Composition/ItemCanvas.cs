@@ -1,6 +1,5 @@
 using TELVAREN.NUI.ScratchPad.IO;
 using TELVAREN.Utils.IO;
-using TELVAREN.WPF.Controls.Extensions;
 using TELVAREN.WPF.Controls.Images;
 using System;
 using System.Windows;

@@ -1,0 +1,29 @@
+using System;
+using System.Windows.Controls;
+using TELVAREN.Utils.IO;
+using TELVAREN.WPF.Controls.Buttons;
+
+namespace TELVAREN.NUI.ScratchPad.Toolbars
+{
+    public class KBackgroundBar : UserControl
+    {
+        private readonly StackPanel _buttons = new StackPanel { Orientation = Orientation.Horizontal };
+
+        public KBackgroundBar()
+        {
+            foreach (KBackgroundTypes type in Enum.GetValues(typeof(KBackgroundTypes)))
+            {
+                _buttons.Children.Add(new NRadioButton { Content = type.ToString(), Tag = type, GroupName = "Background" });
+            }
+            Content = _buttons;
+        }
+
+        public void UpdateBtnBackground(KBackgroundTypes backgroundType)
+        {
+            foreach (NRadioButton button in _buttons.Children)
+            {
+                button.IsChecked = (KBackgroundTypes)button.Tag == backgroundType;
+            }
+        }
+    }
+}
