@@ -1,6 +1,7 @@
 using System;
 using System.Configuration;
 using System.IO;
+using System.Threading.Tasks;
 using WelvitorCloud;
 using Xunit;
 
@@ -19,6 +20,12 @@ namespace TutorPlus.Tests
         }
 
         public CloudServer Server { get; }
+
+        public static async Task<T> Within<T>(TaskCompletionSource<T> source)
+        {
+            Assert.Same(source.Task, await Task.WhenAny(source.Task, Task.Delay(10000)));
+            return source.Task.Result;
+        }
 
         public void Dispose()
         {
