@@ -1,4 +1,4 @@
-// Stand-in for the maker's UVC capture: generates BGR frames at a fixed rate, lighter or darker with the camera's Brightness.
+// Stand-in for the maker's UVC capture: generates BGR frames at a fixed rate, lighter or darker with the camera's Brightness; the frame buffer is freed by the finalizer, as UnInit's wait for finalizers expects.
 using System;
 using System.Runtime.InteropServices;
 using System.Threading;
@@ -11,8 +11,9 @@ namespace TELVAREN.VideoDev
         private readonly VideoDevice _device;
         private readonly int _width;
         private readonly int _height;
-        private IntPtr _frame;
+        private readonly IntPtr _frame;
         private Timer _timer;
+        private volatile bool _disposed;
         private int _frameCount;
 
         public event EventHandler<IntPtr> NewFrame;
@@ -47,38 +48,36 @@ namespace TELVAREN.VideoDev
 
         private void RenderFrame()
         {
-            lock (this)
+            if (_disposed)
             {
-                if (_frame == IntPtr.Zero)
+                return;
+            }
+            double light = (double)_device.GetPropertyValue(PropertyValue.Brightness, PropertyType.Value) / VideoDevice.DefaultValue;
+            int bar = (_frameCount++ * 8) % _width;
+            byte[] row = new byte[_width * 3];
+            for (int y = 0; y < _height; y++)
+            {
+                for (int x = 0; x < _width; x++)
                 {
-                    return;
+                    int shade = Math.Abs(x - bar) < 16 ? 255 : (x + y) * 255 / (_width + _height);
+                    row[x * 3] = (byte)Math.Min(255, shade * light);
+                    row[x * 3 + 1] = (byte)Math.Min(255, (255 - shade) * light / 2);
+                    row[x * 3 + 2] = (byte)Math.Min(255, y * 255 / _height * light);
                 }
-                double light = (double)_device.GetPropertyValue(PropertyValue.Brightness, PropertyType.Value) / VideoDevice.DefaultValue;
-                int bar = (_frameCount++ * 8) % _width;
-                byte[] row = new byte[_width * 3];
-                for (int y = 0; y < _height; y++)
-                {
-                    for (int x = 0; x < _width; x++)
-                    {
-                        int shade = Math.Abs(x - bar) < 16 ? 255 : (x + y) * 255 / (_width + _height);
-                        row[x * 3] = (byte)Math.Min(255, shade * light);
-                        row[x * 3 + 1] = (byte)Math.Min(255, (255 - shade) * light / 2);
-                        row[x * 3 + 2] = (byte)Math.Min(255, y * 255 / _height * light);
-                    }
-                    Marshal.Copy(row, 0, _frame + y * row.Length, row.Length);
-                }
+                Marshal.Copy(row, 0, _frame + y * row.Length, row.Length);
             }
             NewFrame?.Invoke(this, _frame);
         }
 
         public void Dispose()
         {
+            _disposed = true;
             _timer?.Dispose();
-            lock (this)
-            {
-                Marshal.FreeHGlobal(_frame);
-                _frame = IntPtr.Zero;
-            }
+        }
+
+        ~UvcVideoSource()
+        {
+            Marshal.FreeHGlobal(_frame);
         }
     }
 }

@@ -49,6 +49,8 @@ namespace TELVAREN.WPF.Controls.Buttons
 
     public class NThumb : Thumb
     {
+        private ThumbIcon _icon;
+
         public ThumbIcon Icon
         {
             get { return _icon; }
@@ -58,7 +60,5 @@ namespace TELVAREN.WPF.Controls.Buttons
                 Cursor = Cursors.SizeNWSE;
             }
         }
-
-        private ThumbIcon _icon;
     }
 }

@@ -1,5 +1,6 @@
 using Newtonsoft.Json;
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Net.Http;
 using System.Windows;
@@ -58,7 +59,7 @@ namespace TELVAREN.NUI.ScratchPad.Widgets.Controls
             {
                 string json = await client.GetStringAsync(request.ImageQuery(_queryText.Text));
                 GoogleImageResult result = JsonConvert.DeserializeObject<GoogleImageResult>(json);
-                foreach (GoogleImageItem item in result.items ?? new System.Collections.Generic.List<GoogleImageItem>())
+                foreach (GoogleImageItem item in result.items ?? new List<GoogleImageItem>())
                 {
                     var thumb = new Button { Width = 80, Height = 60, ToolTip = item.title, Content = new Image { Source = new BitmapImage(new Uri(item.link)) } };
                     thumb.Click += (s, args) => DropImage(item.link);
