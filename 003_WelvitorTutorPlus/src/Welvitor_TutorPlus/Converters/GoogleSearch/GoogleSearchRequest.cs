@@ -2,22 +2,11 @@ using System;
 
 namespace TELVAREN.NUI.ScratchPad.Converters.GoogleSearch
 {
-    public class GoogleSearchRequest
+    public static class GoogleSearchRequest
     {
-        public GoogleSearchRequest(string serviceUrl, string key, string engineId)
+        public static string ImageQuery(string serviceUrl, string key, string engineId, string query)
         {
-            ServiceUrl = serviceUrl;
-            Key = key;
-            EngineId = engineId;
-        }
-
-        public string ServiceUrl { get; }
-        public string Key { get; }
-        public string EngineId { get; }
-
-        public string ImageQuery(string query)
-        {
-            return ServiceUrl + "?key=" + Uri.EscapeDataString(Key) + "&cx=" + Uri.EscapeDataString(EngineId) + "&searchType=image&q=" + Uri.EscapeDataString(query);
+            return serviceUrl + "?key=" + Uri.EscapeDataString(key) + "&cx=" + Uri.EscapeDataString(engineId) + "&searchType=image&q=" + Uri.EscapeDataString(query);
         }
     }
 }

@@ -54,10 +54,10 @@ namespace TELVAREN.NUI.ScratchPad.Widgets.Controls
         private async void SearchButton_Click(object sender, RoutedEventArgs e)
         {
             _results.Children.Clear();
-            var request = new GoogleSearchRequest(Settings.Get("ImageSearchUrl"), Settings.Get("ImageSearchKey"), Settings.Get("ImageSearchEngineId"));
+            string query = GoogleSearchRequest.ImageQuery(Settings.Get("ImageSearchUrl"), Settings.Get("ImageSearchKey"), Settings.Get("ImageSearchEngineId"), _queryText.Text);
             try
             {
-                string json = await client.GetStringAsync(request.ImageQuery(_queryText.Text));
+                string json = await client.GetStringAsync(query);
                 GoogleImageResult result = JsonConvert.DeserializeObject<GoogleImageResult>(json);
                 foreach (GoogleImageItem item in result.items ?? new List<GoogleImageItem>())
                 {
