@@ -1,15 +1,18 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
+using Microsoft.Win32;
 using TELVAREN.NUI.ScratchPad.Composition;
 using TELVAREN.NUI.ScratchPad.Config;
 using TELVAREN.NUI.ScratchPad.Language;
 using TELVAREN.NUI.ScratchPad.OpenLive;
 using TELVAREN.NUI.ScratchPad.Toolbars.Picker.EventArguments;
 using TELVAREN.NUI.ScratchPad.Widgets;
+using TELVAREN.Utils.IO;
 using TELVAREN.Web.Flow.ApiModels;
 using TELVAREN.Web.Flow.ViewModels;
 using TELVAREN.WPF.Controls.Dialogs;
@@ -50,6 +53,10 @@ namespace TELVAREN.NUI.ScratchPad
             WidgetsGrid.VerticalAlignment = VerticalAlignment.Center;
             BBBGrid.HorizontalAlignment = HorizontalAlignment.Right;
             BBBGrid.VerticalAlignment = VerticalAlignment.Top;
+            BackgroundGrid.HorizontalAlignment = HorizontalAlignment.Left;
+            BackgroundGrid.VerticalAlignment = VerticalAlignment.Bottom;
+            BackgroundMenu.BackgroundSelected += BackgroundMenu_BackgroundSelected;
+            LoginToolbar.WhiteBoardEvent += (sender, response) => PublishWidget_Clicked(sender, null);
             BBBMaximizeMBtn.Content = "Live";
             BBBMaximizeMBtn.Visibility = Visibility.Collapsed;
             BrowserMaxBtn.Content = "Enlarge live";
@@ -62,6 +69,28 @@ namespace TELVAREN.NUI.ScratchPad
 
         private void Window_Loaded(object sender, RoutedEventArgs e)
         {
+            UpdateBackgroundMenu();
+        }
+
+        private void BackgroundMenu_BackgroundSelected(object sender, KBackgroundTypes type)
+        {
+            ItemCanvas canvas = NUICanvas.ItemCanvas;
+            if (type == KBackgroundTypes.Plain)
+            {
+                canvas.ImageData = null;
+                canvas.Background = null;
+                canvas.BackgroundType = type;
+            }
+            else
+            {
+                var dialog = new OpenFileDialog { Filter = "Images|*.png;*.jpg;*.jpeg;*.bmp;*.gif" };
+                if (dialog.ShowDialog(this) == true)
+                {
+                    canvas.ImageData = Convert.ToBase64String(File.ReadAllBytes(dialog.FileName));
+                    canvas.Init();
+                    canvas.BackgroundType = type;
+                }
+            }
             UpdateBackgroundMenu();
         }
 

@@ -10,8 +10,6 @@ namespace TELVAREN.Utils.IO
     public enum KBackgroundTypes
     {
         Plain,
-        Lines,
-        Grid,
         Image
     }
 }

@@ -55,8 +55,11 @@ namespace TELVAREN.NUI.ScratchPad.OpenLive
 
         public void Enlarge()
         {
-            ShowBBBPanel();
-            Width = double.IsNaN(Width) ? PanelWidth : double.NaN;
+            if (IsLive)
+            {
+                ShowBBBPanel();
+                Width = double.IsNaN(Width) ? PanelWidth : double.NaN;
+            }
         }
     }
 }

@@ -9,11 +9,15 @@ namespace TELVAREN.NUI.ScratchPad.Toolbars
     {
         private readonly StackPanel _buttons = new StackPanel { Orientation = Orientation.Horizontal };
 
+        public event EventHandler<KBackgroundTypes> BackgroundSelected;
+
         public KBackgroundBar()
         {
             foreach (KBackgroundTypes type in Enum.GetValues(typeof(KBackgroundTypes)))
             {
-                _buttons.Children.Add(new NRadioButton { Content = type.ToString(), Tag = type, GroupName = "Background" });
+                var button = new NRadioButton { Content = type.ToString(), Tag = type, GroupName = "Background" };
+                button.Click += (sender, e) => BackgroundSelected?.Invoke(this, type);
+                _buttons.Children.Add(button);
             }
             Content = _buttons;
         }

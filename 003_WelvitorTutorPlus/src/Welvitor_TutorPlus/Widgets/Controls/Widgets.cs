@@ -95,7 +95,7 @@ namespace TELVAREN.NUI.ScratchPad.Widgets.Controls
     {
         public static Tuple<double, double> DevicePixelsToDisplayPixels(double x, double y)
         {
-            DpiScale dpi = VisualTreeHelper.GetDpi(Application.Current.MainWindow);
+            DpiScale dpi = Application.Current.Dispatcher.Invoke(() => VisualTreeHelper.GetDpi(Application.Current.MainWindow));
             return Tuple.Create(x / dpi.DpiScaleX, y / dpi.DpiScaleY);
         }
     }
