@@ -12,7 +12,7 @@ namespace ControlsExample
     public class ExampleWindow : Window
     {
         private readonly TextBlock _log = new TextBlock { TextWrapping = TextWrapping.Wrap };
-        private readonly Grid _board = new Grid();
+        private readonly Canvas _board = new Canvas();
         private BoardDetails _onlineBoard;
 
         [STAThread]
@@ -24,8 +24,7 @@ namespace ControlsExample
         public ExampleWindow()
         {
             Title = "TELVAREN.WPF.Controls example";
-            Width = 1200;
-            Height = 800;
+            WindowState = WindowState.Maximized;
             var buttons = new WrapPanel();
             AddButton(buttons, "Sign in to the cloud", SignIn);
             AddButton(buttons, "Create local lesson plan", () => CreateLessonPlan(true));
@@ -136,6 +135,7 @@ namespace ControlsExample
                 _board.Children.Add(e.Element);
                 Log("ImageDropped: " + e.Element.Width + " x " + e.Element.Height);
             };
+            player.OnPipModeEvt += (sender, pip) => Log("OnPipModeEvt: " + pip);
             player.Closed += (sender, e) => Log("EyeSIGHT player closed");
             _board.Children.Add(player);
         }

@@ -12,6 +12,7 @@ namespace TELVAREN.VideoDev
         private readonly int _width;
         private readonly int _height;
         private readonly IntPtr _frame;
+        private readonly object _frameLock = new object();
         private Timer _timer;
         private volatile bool _disposed;
         private int _frameCount;
@@ -38,7 +39,7 @@ namespace TELVAREN.VideoDev
 
         public void Start()
         {
-            _timer = new Timer(state => RenderFrame(), null, 0, 66);
+            _timer = new Timer(state => { lock (_frameLock) RenderFrame(); }, null, 0, 66);
         }
 
         public IntPtr GetImage()
@@ -71,7 +72,10 @@ namespace TELVAREN.VideoDev
 
         public void Dispose()
         {
-            _disposed = true;
+            lock (_frameLock)
+            {
+                _disposed = true;
+            }
             _timer?.Dispose();
         }
 
