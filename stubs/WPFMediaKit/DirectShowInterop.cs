@@ -66,6 +66,15 @@ namespace WPFMediaKit.DirectShow.Interop
         public IntPtr formatPtr;
     }
 
+    public static class DsUtils
+    {
+        public static void FreeAMMediaType(AMMediaType mediaType)
+        {
+            Marshal.FreeCoTaskMem(mediaType.formatPtr);
+            mediaType.formatPtr = IntPtr.Zero;
+        }
+    }
+
     [StructLayout(LayoutKind.Sequential)]
     public struct BitmapInfoHeader
     {

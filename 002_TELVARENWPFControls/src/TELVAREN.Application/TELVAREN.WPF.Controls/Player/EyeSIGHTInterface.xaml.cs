@@ -261,8 +261,13 @@ namespace TELVAREN.WPF.Controls.Player
                             height = pVih.BmiHeader.Height;
                         }
                     }
+                    DsUtils.FreeAMMediaType(medi[0]);
                     emt.Next(1, medi, fetched);
                 }
+                Marshal.ReleaseComObject(emt);
+                Marshal.ReleaseComObject(pRaw);
+                Marshal.ReleaseComObject(capFilter);
+                Marshal.ReleaseComObject(capGraph);
                 var ar = (width / 4 == height / 3) ? eAspectRatio.FourToThree : eAspectRatio.SixteenToNine;
                 eyeSightViewModel.ChangeAspectRatio(ar);
             }
@@ -288,7 +293,7 @@ namespace TELVAREN.WPF.Controls.Player
 
             OnPipModeEvt?.Invoke(this, pipChecked);
 
-            if (isZoomChanged)
+            if (!pipChecked && isZoomChanged)
             {
                 ZoomSlider.Value = zoomValue;
                 HandleMiniMapMove(posRectTarget);
