@@ -54,6 +54,12 @@ namespace TutorPlus.Tests
 
             viewModel.UserEmail = "office.lakeside.edu";
             Assert.False(viewModel.IsProductRegisterBtnEnabled);
+
+            viewModel.UserEmail = "office@Lakeside.EDU";
+            Assert.True(viewModel.IsProductRegisterBtnEnabled);
+
+            viewModel.UserEmail = "office@lakesideedu";
+            Assert.False(viewModel.IsProductRegisterBtnEnabled);
         }
 
         [Fact]
@@ -132,6 +138,18 @@ namespace TutorPlus.Tests
                 Assert.Equal(user.accessToken, WelvitorAcademyViewModel.AccessToken);
                 Assert.Equal("user-1001", WelvitorAcademyViewModel.UserID[0]);
                 Assert.Equal("institute-1", WelvitorAcademyViewModel.InstitutionID[0]);
+            }
+        }
+
+        [Fact]
+        public void SignInButtonTakesACapitalisedDomainButNotOneWithoutADot()
+        {
+            using (var viewModel = new LoginViewModel { UserName = "Ada@Example.COM", UserPwd = CloudFixture.Password })
+            {
+                Assert.True(viewModel.IsSigninEnabled);
+
+                viewModel.UserName = "ada@examplecom";
+                Assert.False(viewModel.IsSigninEnabled);
             }
         }
 

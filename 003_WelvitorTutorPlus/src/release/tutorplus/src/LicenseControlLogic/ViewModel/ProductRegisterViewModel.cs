@@ -246,7 +246,7 @@ namespace TELVAREN.NUI.ScratchPad.LicenseControlLogic.ViewModel
         {
             try
             {
-                return new System.Text.RegularExpressions.Regex(@"^[a-zA-Z0-9][-a-zA-Z0-9._]+@([-a-z0-9]+.)+[a-z]{2,5}$", System.Text.RegularExpressions.RegexOptions.Compiled | System.Text.RegularExpressions.RegexOptions.CultureInvariant).IsMatch(email);
+                return new System.Text.RegularExpressions.Regex(@"^[a-zA-Z0-9][-a-zA-Z0-9._]+@([-a-zA-Z0-9]+\.)+[a-zA-Z]{2,5}$", System.Text.RegularExpressions.RegexOptions.Compiled | System.Text.RegularExpressions.RegexOptions.CultureInvariant).IsMatch(email);
             }
             catch
             {
