@@ -699,7 +699,7 @@ namespace TELVAREN.WPF.Controls.Player
 
         private void PlayPauseBtn_Click(object sender, RoutedEventArgs e)
         {
-            Console.WriteLine("GAMMA - "+selected.GetPropertyValue(PropertyValue.Gamma,PropertyType.Current));
+            Console.WriteLine("GAMMA - "+selected?.GetPropertyValue(PropertyValue.Gamma,PropertyType.Current));
             if (PlayPauseBtn.IsChecked.Value)
             {
                 HandlePause();
