@@ -4,7 +4,7 @@ namespace TELVAREN.VideoDev.WPF
 {
     public class WritableBitmapFactory
     {
-        public static WriteableBitmap CreateWriatableBitmap(int pixelW, int pixelH)
+        public static WriteableBitmap CreateWritableBitmap(int pixelW, int pixelH)
         {
             return new WriteableBitmap(pixelW, pixelH, 96, 96, System.Windows.Media.PixelFormats.Bgr32, null);
         }

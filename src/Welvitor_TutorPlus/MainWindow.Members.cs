@@ -28,7 +28,7 @@ namespace TELVAREN.NUI.ScratchPad
         internal GoLivePanel goLivePanel;
         private FlowManager FlowMan;
         private Point droppedPosition;
-        private bool isPubished;
+        private bool isPublished;
         private readonly Dictionary<string, string> userCursors = new Dictionary<string, string>();
         private GeoToolWidget geoToolWidget;
         private FrameworkElement geoFunction;
@@ -153,11 +153,11 @@ namespace TELVAREN.NUI.ScratchPad
 
         private bool IsPublishedOrSay()
         {
-            if (!isPubished)
+            if (!isPublished)
             {
                 MessageBox.Show(LangSource.Get("PublishFirst"), LangSource.Get("PublishFirstCaption"), MessageBoxButton.OK);
             }
-            return isPubished;
+            return isPublished;
         }
 
         private void ShareWidget_Clicked(object sender, RoutedEventArgs e)
@@ -171,7 +171,7 @@ namespace TELVAREN.NUI.ScratchPad
 
         private void PublishWidget_Clicked(object sender, RoutedEventArgs e)
         {
-            if (isPubished)
+            if (isPublished)
             {
                 return;
             }
@@ -192,7 +192,7 @@ namespace TELVAREN.NUI.ScratchPad
             FlowMan = new FlowManager(board.BoardId, WelvitorAcademyViewModel.UserID[0], WelvitorAcademyViewModel.UserName[0]);
             FlowMan.CursorUpdateEvent += FlowMan_CursorUpdateEvent;
             FlowMan.UserChangedEvent += FlowMan_UserChangedEvent;
-            isPubished = true;
+            isPublished = true;
             PublishWidget.UpdateStatus(true);
             BBBGrid.Visibility = Visibility.Visible;
         }

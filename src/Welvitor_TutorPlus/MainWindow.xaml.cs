@@ -76,7 +76,7 @@ namespace TELVAREN.NUI.ScratchPad
         internal Toolbars.KTestsInfo kTestsInfo;
         internal Grid KTvInfoGrid;
         internal Toolbars.KtvInfo kTvInfo;
-        internal Grid KStuentInfoGrid;
+        internal Grid KStudentInfoGrid;
         internal Toolbars.KStudentView kStudentInfo;
         internal Toolbars.KLoginToolbar LoginToolbar;
         internal Grid KClassesInfoGrid;
@@ -175,9 +175,9 @@ namespace TELVAREN.NUI.ScratchPad
             kTvInfo = new Toolbars.KtvInfo();
             KTvInfoGrid.Children.Add(kTvInfo);
 
-            KStuentInfoGrid = new Grid();
+            KStudentInfoGrid = new Grid();
             kStudentInfo = new Toolbars.KStudentView();
-            KStuentInfoGrid.Children.Add(kStudentInfo);
+            KStudentInfoGrid.Children.Add(kStudentInfo);
 
             LoginToolbar = new Toolbars.KLoginToolbar();
 
@@ -203,7 +203,7 @@ namespace TELVAREN.NUI.ScratchPad
             RootGrid.Children.Add(KContentInfoGrid);
             RootGrid.Children.Add(KTestsInfoGrid);
             RootGrid.Children.Add(KTvInfoGrid);
-            RootGrid.Children.Add(KStuentInfoGrid);
+            RootGrid.Children.Add(KStudentInfoGrid);
             RootGrid.Children.Add(LoginToolbar);
             RootGrid.Children.Add(KClassesInfoGrid);
             RootGrid.Children.Add(KNotificationsGrid);
@@ -215,7 +215,7 @@ namespace TELVAREN.NUI.ScratchPad
 
         private void ksarWidget_Loaded(object sender, RoutedEventArgs e)
         {
-            kSARWidget.IntializKSARWidget(NUICanvas, null);
+            kSARWidget.InitializeKSARWidget(NUICanvas, null);
             TransformHelper.Transform(kSARWidget, 0, 5);
             kSARWidget.Click += ksarwidget_Clicked;
             kSARWidget.ImageResultDropped += ksarwidget_ImageResultDropped;
@@ -274,7 +274,7 @@ namespace TELVAREN.NUI.ScratchPad
         private void RearrangeIcons(bool isLive)
         {
             TriggerSelectButton();
-            if (isLive && isPubished)
+            if (isLive && isPublished)
             {
                 BackgroundGrid.Visibility = Visibility.Collapsed;
                 TrashGrid.Visibility = Visibility.Collapsed;

@@ -46,7 +46,7 @@ namespace TELVAREN.NUI.ScratchPad.Widgets.Controls
             Content = new Grid { Children = { openButton, _searchPopup } };
         }
 
-        public void IntializKSARWidget(NUICanvas canvas, Window root)
+        public void InitializeKSARWidget(NUICanvas canvas, Window root)
         {
             _canvas = canvas;
         }
