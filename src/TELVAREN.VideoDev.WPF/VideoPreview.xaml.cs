@@ -146,10 +146,10 @@ namespace TELVAREN.VideoDev.WPF
             if (!IsPaused)
             {
                 var img = CurrentVideo.GetImage();
-                byte[] img2 = new byte[CurrentVideo.GetWidth() * CurrentVideo.GetHeight() * 3];
-                Marshal.Copy(img, img2, 0, (int)(CurrentVideo.GetWidth() * CurrentVideo.GetHeight() * 3));
+                byte[] pixels = new byte[CurrentVideo.GetWidth() * CurrentVideo.GetHeight() * 3];
+                Marshal.Copy(img, pixels, 0, CurrentVideo.GetWidth() * CurrentVideo.GetHeight() * 3);
 
-                DrawFrame(img2);
+                DrawFrame(pixels);
             }
         }
 
@@ -242,23 +242,23 @@ namespace TELVAREN.VideoDev.WPF
                     }));
 
 
-                    int xx = 0;
+                    int offset = 0;
                     for (int y = h - 1; y >= 0; y--)
                     {
                         for (int x = 0; x < w; x++)
                         {
                             uint* pBuff = (uint*)(pBackBuffer + (y * stride) + (x * 4));
 
-                            int red = (img[xx + 2] << 16);
-                            int green = (img[xx + 1] << 8);
-                            int blue = (img[xx]);
+                            int red = (img[offset + 2] << 16);
+                            int green = (img[offset + 1] << 8);
+                            int blue = (img[offset]);
 
                             int color_data = red | green;
                             color_data |= blue;
 
                             *pBuff = (uint)color_data;
 
-                            xx += 3;
+                            offset += 3;
 
                         }
                     }

@@ -332,14 +332,14 @@ namespace TELVAREN.NUI.ScratchPad
                     return;
                 }
                 System.Tuple<double, double> pos =
-                  DispUtil.DevicePixelsToDisplayPixels(Convert.ToDouble(e.MouseX), Convert.ToDouble(e.MouseY));
+                  DispUtil.DevicePixelsToDisplayPixels(e.MouseX, e.MouseY);
                 if (!userCursors.ContainsKey(e.UserId))
                 {
-                    UserChangedElements x = new UserChangedElements();
-                    x.UserId = e.UserId;
-                    x.Name = e.Name;
-                    x.Color = e.Color;
-                    AddMousePointer(x);
+                    UserChangedElements user = new UserChangedElements();
+                    user.UserId = e.UserId;
+                    user.Name = e.Name;
+                    user.Color = e.Color;
+                    AddMousePointer(user);
                 }
                 else
                 {
@@ -351,11 +351,11 @@ namespace TELVAREN.NUI.ScratchPad
                             {
                                 if (item is UserMousePointer)
                                 {
-                                    UserMousePointer up = item as UserMousePointer;
-                                    Point o = up.TransformToAncestor(TopGrid).Transform(new Point(0, 0));
-                                    if (up.UserId == e.UserId)
+                                    UserMousePointer pointer = item as UserMousePointer;
+                                    Point o = pointer.TransformToAncestor(TopGrid).Transform(new Point(0, 0));
+                                    if (pointer.UserId == e.UserId)
                                     {
-                                        TransformHelper.Transform(up, pos.Item1 - o.X, pos.Item2 - o.Y);
+                                        TransformHelper.Transform(pointer, pos.Item1 - o.X, pos.Item2 - o.Y);
                                         break;
                                     }
                                 }
@@ -372,13 +372,13 @@ namespace TELVAREN.NUI.ScratchPad
         {
             this.Dispatcher.Invoke(() =>
             {
-                UserMousePointer img = new UserMousePointer();
-                img.Foreground = (System.Windows.Media.Brush)new BrushConverter().ConvertFromString(element.Color);
-                img.UserId = element.UserId;
-                img.UserName = element.Name;
-                TransformHelper.Transform(img, 0, 0);
-                TopGrid.Children.Add(img);
-                AnimationHelper.AppearSmoothly(img);
+                UserMousePointer pointer = new UserMousePointer();
+                pointer.Foreground = (System.Windows.Media.Brush)new BrushConverter().ConvertFromString(element.Color);
+                pointer.UserId = element.UserId;
+                pointer.UserName = element.Name;
+                TransformHelper.Transform(pointer, 0, 0);
+                TopGrid.Children.Add(pointer);
+                AnimationHelper.AppearSmoothly(pointer);
                 userCursors.Add(element.UserId, element.Name);
             });
         }
@@ -391,10 +391,10 @@ namespace TELVAREN.NUI.ScratchPad
                 {
                     if (item is UserMousePointer)
                     {
-                        UserMousePointer up = item as UserMousePointer;
-                        if (up.UserId == userId)
+                        UserMousePointer pointer = item as UserMousePointer;
+                        if (pointer.UserId == userId)
                         {
-                            TopGrid.Children.Remove(up);
+                            TopGrid.Children.Remove(pointer);
                             break;
                         }
                     }

@@ -231,7 +231,7 @@ namespace TELVAREN.WPF.Controls.Player
                     return;
                 }
 
-                int maxbitrate = 0;
+                int maxBitCount = 0;
                 int width = 0;
                 int height = 0;
                 IBaseFilter capFilter = null;
@@ -251,9 +251,9 @@ namespace TELVAREN.WPF.Controls.Player
                     Marshal.PtrToStructure(medi[0].formatPtr, pVih);
                     if (pVih.BmiHeader.Size != 0 && pVih.BmiHeader.BitCount != 0)
                     {
-                        if (pVih.BmiHeader.BitCount > maxbitrate)
+                        if (pVih.BmiHeader.BitCount > maxBitCount)
                         {
-                            maxbitrate = pVih.BmiHeader.BitCount;
+                            maxBitCount = pVih.BmiHeader.BitCount;
                         }
                         if (pVih.BmiHeader.Width >= width)
                         {
@@ -565,8 +565,8 @@ namespace TELVAREN.WPF.Controls.Player
                         Frame_Closed(this, null);
                     }
                 }));
-                log.Debug(error.Message.ToString());
-                log.Debug(error.StackTrace.ToString());
+                log.Debug(error.Message);
+                log.Debug(error.StackTrace);
             }
         }
         

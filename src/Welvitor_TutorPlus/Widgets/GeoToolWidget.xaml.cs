@@ -103,14 +103,14 @@ namespace TELVAREN.NUI.ScratchPad.Widgets
                 int count = SubWidgets.Children.Count;
                 double angle = 360.0 / count;
                 int radius = 80;
-                double PI = Math.PI * 2;
+                double fullCircle = Math.PI * 2;
                 // origins of the circle
                 Point origin = new Point(0, 0);
                 int i = 1;
                 foreach (FrameworkElement el in SubWidgets.Children)
                 {
-                    Point e = new Point(Math.Cos((angle * i - 180) / 360 * PI) * radius + origin.X, Math.Sin((angle * i - 180) / 360 * PI) * radius + origin.Y);
-                    TransformHelper.Transform(el, e.X, e.Y);
+                    Point position = new Point(Math.Cos((angle * i - 180) / 360 * fullCircle) * radius + origin.X, Math.Sin((angle * i - 180) / 360 * fullCircle) * radius + origin.Y);
+                    TransformHelper.Transform(el, position.X, position.Y);
                     i++;
                 }
             }
