@@ -27,6 +27,11 @@ namespace TELVAREN.WPF.Controls.Buttons
             IsChecked = true;
         }
 
+        public void UnPress()
+        {
+            ReleaseMouseCapture();
+        }
+
         protected override void OnPreviewMouseDown(MouseButtonEventArgs e)
         {
             base.OnPreviewMouseDown(e);

@@ -176,7 +176,6 @@ namespace TELVAREN.WPF.Controls.Player
                     SourceBox.Visibility = Visibility.Visible;
                 }
                 iniSource = true;
-                return;
             }
             else
             {
@@ -194,6 +193,7 @@ namespace TELVAREN.WPF.Controls.Player
             ZoomSlider.MouseDown += Slider_MouseDown;
 
             ZoomSlider.MouseUp += Slider_MouseUp;
+            BrightnessSlider.MouseUp += Slider_MouseUp;
         }
         #endregion
         #region Events
@@ -362,7 +362,7 @@ namespace TELVAREN.WPF.Controls.Player
         private void PlayPauseBtn_TouchUp(object sender, TouchEventArgs e)
         {
             e.Handled = true;
-            CopyBtn.UnPress();
+            PlayPauseBtn.UnPress();
         }
         private void Slider_MouseDown(object sender, MouseButtonEventArgs e)
         {
