@@ -227,6 +227,7 @@ namespace TELVAREN.VideoDev.WPF
                     byte* pBackBuffer = null;
                     int stride = 0;
                     int h = 0, w = 0;
+                    WriteableBitmap bitmap = null;
                     this.Dispatcher.Invoke(new Action(() =>
                     {
                         if (FrameBitmapWriter == null)
@@ -234,11 +235,11 @@ namespace TELVAREN.VideoDev.WPF
                             return;
                         }
                         FrameBitmapWriter.Lock();//Lock object
+                        bitmap = FrameBitmapWriter;
                         pBackBuffer = (byte*)FrameBitmapWriter.BackBuffer;
                         stride = FrameBitmapWriter.BackBufferStride;
                         w = (int)FrameBitmapWriter.Width;
                         h = (int)FrameBitmapWriter.Height;
-                        FrameBitmapWriter.Unlock();
                     }));
 
 
@@ -265,15 +266,14 @@ namespace TELVAREN.VideoDev.WPF
 
                     this.Dispatcher.Invoke(new Action(() =>
                     {
-                        if (FrameBitmapWriter == null || CurrentVideo == null)
+                        if (bitmap == null || CurrentVideo == null)
                         {
                             return;
                         }
-                        FrameBitmapWriter.Lock();
-                        FrameBitmapWriter.AddDirtyRect(new Int32Rect(0, 0,
+                        bitmap.AddDirtyRect(new Int32Rect(0, 0,
                             CurrentVideo.GetWidth(),
                             CurrentVideo.GetHeight()));
-                        FrameBitmapWriter.Unlock();
+                        bitmap.Unlock();
                         _Image = FrameBitmapWriter.Clone();
                     }));
                 }
